@@ -8,30 +8,19 @@ public class okDLL
 {
 //Get Version Wrapper
     [DllImport("okFrontPanel.dll")] private static extern unsafe void okFrontPanelDLL_GetVersion(SByte* date, SByte* time);
+
+    public static unsafe void GetVersion(out String date, out String time)
+    {
+        SByte[] MyDate = new SByte[32];
+        SByte[] MyTime = new SByte[32];
+        fixed (SByte* MyDatePtr = &MyDate[0], MyTimePtr = &MyTime[0])
+        {
+            okFrontPanelDLL_GetVersion(MyDatePtr, MyTimePtr);
+            date = new String(MyDatePtr);
+            time = new String(MyTimePtr);
+        }
+    }
 }
-
-//PLL Definition
-public enum ok_DividerSource
-{
-    /// <summary>
-    /// The numeric values are passed straight to the native library, so they must not be
-    /// renumbered.
-    /// </summary>
-    ok_DivSrc_Ref = 0,
-    ok_DivSrc_VCO = 4
-};
-
-/// <summary>
-/// The values are passed to the native library unchanged, so they must keep the order and numbers
-/// shown.
-/// </summary>
-public enum ok_ClockSource_22150
-{
-    ok_ClkSrc22150_Div1By2 = 0,
-    ok_ClkSrc22150_Div1ByN = 1,
-    ok_ClkSrc22150_Div1ByPHalf = 2,
-    ok_ClkSrc22150_Div2ByN = 3
-};
 
 // PLL22150 Class
 public class okPLL22150
@@ -403,26 +392,6 @@ public class okPLL22150
 }
 
 
-
-/// <summary>
-/// Members without an explicit value take the next number, so PLL1_0 is 1 and PLL2_0 is 2. The
-/// multiplexer values are fixed codes passed straight to the native library.
-/// </summary>
-public enum ok_ClockSource_22393
-{
-    //Simple Case
-    ok_ClkSrc22393_PLL0_0 = 0,
-    ok_ClkSrc22393_PLL1_0,
-    ok_ClkSrc22393_PLL2_0,
-
-    //PLL1 Multiplexer configurations
-    ok_ClkSrc22393_PLL0_0_OR_PLL1_0_MASK = 0x8C,
-    ok_ClkSrc22393_PLL0_0_OR_PLL1_0_UNMASKED = 0xCC,
-
-    //PLL2 Multiplexer configurations
-    ok_ClkSrc22393_PLL0_0_OR_PLL2_0_MASK = 0x93,
-    ok_ClkSrc22393_PLL0_0_OR_PLL2_0_UNMASKED = 0xD3
-};
 
 /// <summary>
 /// Follows the same handle rules as okPLL22150: null means not constructed, and every call is
