@@ -294,7 +294,7 @@ public class okPLL22150
     private static extern unsafe ok_ClockSource_22150 okPLL22150_GetOutputSource(void* pll, int output);
 
     /// <summary>
-    /// With no native object this returns Div1By2, the enum's zero value, which is
+    /// With no native object this returns Ref, the enum's zero value, which is
     /// indistinguishable from a real setting.
     /// </summary>
     public unsafe ok_ClockSource_22150 GetOutputSource(int output)
@@ -305,7 +305,7 @@ public class okPLL22150
         }
         else
         {
-            return ok_ClockSource_22150.ok_ClkSrc22150_Div1By2;
+            return ok_ClockSource_22150.ok_ClkSrc22150_Ref;
         }
     }
 
@@ -380,6 +380,23 @@ public class okPLL22150
 
     [DllImport("okFrontPanel.dll")]
     private static extern unsafe void okPLL22150_GetProgrammingInfo(void* pll, SByte* buf);
+
+    public unsafe String GetProgrammingInfo()
+    {
+        if (okPLL22150Handle != (void*)0x0)
+        {
+            SByte[] MyBuf = new SByte[1024];
+            fixed (SByte* MyBufPtr = &MyBuf[0])
+            {
+                okPLL22150_GetProgrammingInfo(okPLL22150Handle, MyBufPtr);
+                return new String(MyBufPtr);
+            }
+        }
+        else
+        {
+            return "";
+        }
+    }
 
     /// <summary>
     /// Gives the raw native pointer to code that takes a void*. It is null before Construct and
@@ -615,8 +632,8 @@ public class okPLL22393
         }
         else
         {
-            // With no native object this returns PLL0_0, the enum's zero value.
-            return ok_ClockSource_22393.ok_ClkSrc22393_PLL0_0;
+            // With no native object this returns Ref, the enum's zero value.
+            return ok_ClockSource_22393.ok_ClkSrc22393_Ref;
         }
     }
 
@@ -698,6 +715,28 @@ public class okPLL22393
 
     [DllImport("okFrontPanel.dll")]
     private static extern unsafe void okPLL22393_GetProgrammingInfo(void* pll, SByte* buf);
+
+    public unsafe String GetProgrammingInfo()
+    {
+        if (okPLL22393Handle != (void*)0x0)
+        {
+            SByte[] MyBuf = new SByte[1024];
+            fixed (SByte* MyBufPtr = &MyBuf[0])
+            {
+                okPLL22393_GetProgrammingInfo(okPLL22393Handle, MyBufPtr);
+                return new String(MyBufPtr);
+            }
+        }
+        else
+        {
+            return "";
+        }
+    }
+
+    public static unsafe implicit operator void*(okPLL22393 pll)
+    {
+        return pll.okPLL22393Handle;
+    }
 }
 
 }

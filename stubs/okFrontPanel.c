@@ -3,10 +3,214 @@
  * which can be had here. Written for this project from the C# declarations alone; used by the
  * tests and the example only, never part of the library's build. Plain C, one file.
  */
+#include <stdio.h>
+#include <stdlib.h>
 #include <string.h>
 
 void okFrontPanelDLL_GetVersion(char *date, char *time)
 {
 	strcpy(date, __DATE__);
 	strcpy(time, __TIME__);
+}
+
+/* Clock PLLs: settings kept in plain structs, frequencies worked out from them. */
+
+#define DIV(a, b) ((b) != 0 ? (a) / (b) : 0.0)
+
+struct pll22150 {
+	double ref, capload;
+	int extosc, p, q;
+	int divsrc[2], divn[2];
+	int outsrc[6], outen[6];
+};
+
+void *okPLL22150_Construct(void) { return calloc(1, sizeof(struct pll22150)); }
+void okPLL22150_Destruct(struct pll22150 *o) { free(o); }
+void okPLL22150_SetCrystalLoad(struct pll22150 *o, double capload) { o->capload = capload; }
+void okPLL22150_SetReference(struct pll22150 *o, double freq, int extosc) { o->ref = freq; o->extosc = extosc; }
+double okPLL22150_GetReference(struct pll22150 *o) { return o->ref; }
+int okPLL22150_GetVCOP(struct pll22150 *o) { return o->p; }
+int okPLL22150_GetVCOQ(struct pll22150 *o) { return o->q; }
+double okPLL22150_GetVCOFrequency(struct pll22150 *o) { return DIV(o->ref * o->p, o->q); }
+void okPLL22150_SetDiv1(struct pll22150 *o, int divsrc, int n) { o->divsrc[0] = divsrc; o->divn[0] = n; }
+void okPLL22150_SetDiv2(struct pll22150 *o, int divsrc, int n) { o->divsrc[1] = divsrc; o->divn[1] = n; }
+int okPLL22150_GetDiv1Source(struct pll22150 *o) { return o->divsrc[0]; }
+int okPLL22150_GetDiv2Source(struct pll22150 *o) { return o->divsrc[1]; }
+int okPLL22150_GetDiv1Divider(struct pll22150 *o) { return o->divn[0]; }
+int okPLL22150_GetDiv2Divider(struct pll22150 *o) { return o->divn[1]; }
+
+int okPLL22150_SetVCOParameters(struct pll22150 *o, int p, int q)
+{
+	if (p < 1 || q < 1)
+		return 0;
+	o->p = p;
+	o->q = q;
+	return 1;
+}
+
+void okPLL22150_SetOutputSource(struct pll22150 *o, int output, int clksrc)
+{
+	if (output >= 0 && output < 6)
+		o->outsrc[output] = clksrc;
+}
+
+void okPLL22150_SetOutputEnable(struct pll22150 *o, int output, int enable)
+{
+	if (output >= 0 && output < 6)
+		o->outen[output] = enable;
+}
+
+int okPLL22150_GetOutputSource(struct pll22150 *o, int output)
+{
+	return output >= 0 && output < 6 ? o->outsrc[output] : 0;
+}
+
+int okPLL22150_IsOutputEnabled(struct pll22150 *o, int output)
+{
+	return output >= 0 && output < 6 ? o->outen[output] : 0;
+}
+
+/* Divider k's input: the VCO when its source is ok_DivSrc_VCO (1), else the reference. */
+static double div_input(struct pll22150 *o, int k)
+{
+	return o->divsrc[k] == 1 ? okPLL22150_GetVCOFrequency(o) : o->ref;
+}
+
+double okPLL22150_GetOutputFrequency(struct pll22150 *o, int output)
+{
+	if (output < 0 || output >= 6)
+		return 0;
+	switch (o->outsrc[output]) {
+	case 0: return o->ref;
+	case 1: return DIV(div_input(o, 0), o->divn[0]);
+	case 2: return div_input(o, 0) / 2;
+	case 3: return div_input(o, 0) / 3;
+	case 4: return DIV(div_input(o, 1), o->divn[1]);
+	case 5: return div_input(o, 1) / 2;
+	case 6: return div_input(o, 1) / 4;
+	}
+	return 0;
+}
+
+void okPLL22150_GetProgrammingInfo(struct pll22150 *o, char *buf)
+{
+	int n = sprintf(buf, "22150 %.17g %.17g %d %d %d %d %d %d %d", o->ref, o->capload, o->extosc,
+		o->p, o->q, o->divsrc[0], o->divn[0], o->divsrc[1], o->divn[1]);
+	for (int i = 0; i < 6; i++)
+		n += sprintf(buf + n, " %d %d", o->outsrc[i], o->outen[i]);
+}
+
+void okPLL22150_InitFromProgrammingInfo(struct pll22150 *o, char *buf)
+{
+	struct pll22150 t;
+	int n, k;
+	if (sscanf(buf, "22150 %lf %lf %d %d %d %d %d %d %d%n", &t.ref, &t.capload, &t.extosc,
+		&t.p, &t.q, &t.divsrc[0], &t.divn[0], &t.divsrc[1], &t.divn[1], &n) != 9)
+		return;
+	for (int i = 0; i < 6; i++, n += k)
+		if (sscanf(buf + n, " %d %d%n", &t.outsrc[i], &t.outen[i], &k) != 2)
+			return;
+	if (buf[n] == 0)
+		*o = t;
+}
+
+struct pll22393 {
+	double ref, capload;
+	int p[3], q[3], en[3], lf[3];
+	int div[6], src[6], outen[6];
+};
+
+void *okPLL22393_Construct(void) { return calloc(1, sizeof(struct pll22393)); }
+void okPLL22393_Destruct(struct pll22393 *o) { free(o); }
+void okPLL22393_SetCrystalLoad(struct pll22393 *o, double capload) { o->capload = capload; }
+void okPLL22393_SetReference(struct pll22393 *o, double freq) { o->ref = freq; }
+double okPLL22393_GetReference(struct pll22393 *o) { return o->ref; }
+
+#define PLL_OK(n) ((n) >= 0 && (n) < 3)
+#define OUT_OK(n) ((n) >= 0 && (n) < 6)
+
+int okPLL22393_SetPLLParameters(struct pll22393 *o, int n, int p, int q, int enable)
+{
+	if (!PLL_OK(n) || p < 1 || q < 1)
+		return 0;
+	o->p[n] = p;
+	o->q[n] = q;
+	o->en[n] = enable;
+	return 1;
+}
+
+int okPLL22393_SetPLLLF(struct pll22393 *o, int n, int lf)
+{
+	if (!PLL_OK(n))
+		return 0;
+	o->lf[n] = lf;
+	return 1;
+}
+
+int okPLL22393_SetOutputDivider(struct pll22393 *o, int n, int div)
+{
+	if (!OUT_OK(n) || div < 1)
+		return 0;
+	o->div[n] = div;
+	return 1;
+}
+
+/* Members of ok_ClockSource_22393: Ref = 0, then PLL0_0 = 2 to PLL2_180 = 7. */
+int okPLL22393_SetOutputSource(struct pll22393 *o, int n, int clksrc)
+{
+	if (!OUT_OK(n) || clksrc < 0 || clksrc == 1 || clksrc > 7)
+		return 0;
+	o->src[n] = clksrc;
+	return 1;
+}
+
+void okPLL22393_SetOutputEnable(struct pll22393 *o, int n, int enable)
+{
+	if (OUT_OK(n))
+		o->outen[n] = enable;
+}
+
+int okPLL22393_GetPLLP(struct pll22393 *o, int n) { return PLL_OK(n) ? o->p[n] : 0; }
+int okPLL22393_GetPLLQ(struct pll22393 *o, int n) { return PLL_OK(n) ? o->q[n] : 0; }
+int okPLL22393_IsPLLEnabled(struct pll22393 *o, int n) { return PLL_OK(n) ? o->en[n] : 0; }
+int okPLL22393_GetOutputDivider(struct pll22393 *o, int n) { return OUT_OK(n) ? o->div[n] : 0; }
+int okPLL22393_GetOutputSource(struct pll22393 *o, int n) { return OUT_OK(n) ? o->src[n] : 0; }
+int okPLL22393_IsOutputEnabled(struct pll22393 *o, int n) { return OUT_OK(n) ? o->outen[n] : 0; }
+
+double okPLL22393_GetPLLFrequency(struct pll22393 *o, int n)
+{
+	return PLL_OK(n) && o->en[n] ? DIV(o->ref * o->p[n], o->q[n]) : 0;
+}
+
+double okPLL22393_GetOutputFrequency(struct pll22393 *o, int n)
+{
+	if (!OUT_OK(n))
+		return 0;
+	double in = o->src[n] == 0 ? o->ref : okPLL22393_GetPLLFrequency(o, (o->src[n] - 2) / 2);
+	return DIV(in, o->div[n]);
+}
+
+void okPLL22393_GetProgrammingInfo(struct pll22393 *o, char *buf)
+{
+	int n = sprintf(buf, "22393 %.17g %.17g", o->ref, o->capload);
+	for (int i = 0; i < 3; i++)
+		n += sprintf(buf + n, " %d %d %d %d", o->p[i], o->q[i], o->en[i], o->lf[i]);
+	for (int i = 0; i < 6; i++)
+		n += sprintf(buf + n, " %d %d %d", o->div[i], o->src[i], o->outen[i]);
+}
+
+void okPLL22393_InitFromProgrammingInfo(struct pll22393 *o, char *buf)
+{
+	struct pll22393 t;
+	int n, k;
+	if (sscanf(buf, "22393 %lf %lf%n", &t.ref, &t.capload, &n) != 2)
+		return;
+	for (int i = 0; i < 3; i++, n += k)
+		if (sscanf(buf + n, " %d %d %d %d%n", &t.p[i], &t.q[i], &t.en[i], &t.lf[i], &k) != 4)
+			return;
+	for (int i = 0; i < 6; i++, n += k)
+		if (sscanf(buf + n, " %d %d %d%n", &t.div[i], &t.src[i], &t.outen[i], &k) != 3)
+			return;
+	if (buf[n] == 0)
+		*o = t;
 }
