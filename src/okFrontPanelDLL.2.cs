@@ -302,6 +302,21 @@ namespace okFrontPanelDLL
 				return ok_BoardModel.ok_brdUnknown;
 		}
 
+		public unsafe string GetDeviceListSerial(int num)
+		{
+			if(okUsbFrontPanelHandle != null)
+			{
+				sbyte[] s = new sbyte[256];
+				fixed(sbyte *p = &s[0])
+				{
+					okUsbFrontPanel_GetDeviceListSerial(okUsbFrontPanelHandle, num, p, 256);
+					return new string(p);
+				}
+			}
+			else
+				return "";
+		}
+
 		public unsafe ok_ErrorCode OpenBySerial(string serial)
 		{
 			if(okUsbFrontPanelHandle != null)
@@ -391,6 +406,36 @@ namespace okFrontPanelDLL
 				return okUsbFrontPanel_ResetFPGA(okUsbFrontPanelHandle);
 			else
 				return ok_ErrorCode.ok_Failed;
+		}
+
+		public unsafe string GetSerialNumber()
+		{
+			if(okUsbFrontPanelHandle != null)
+			{
+				sbyte[] s = new sbyte[256];
+				fixed(sbyte *p = &s[0])
+				{
+					okUsbFrontPanel_GetSerialNumber(okUsbFrontPanelHandle, p);
+					return new string(p);
+				}
+			}
+			else
+				return "";
+		}
+
+		public unsafe string GetDeviceID()
+		{
+			if(okUsbFrontPanelHandle != null)
+			{
+				sbyte[] s = new sbyte[256];
+				fixed(sbyte *p = &s[0])
+				{
+					okUsbFrontPanel_GetDeviceID(okUsbFrontPanelHandle, p);
+					return new string(p);
+				}
+			}
+			else
+				return "";
 		}
 
 		public unsafe void SetDeviceID(string id)

@@ -3,6 +3,7 @@
  * which can be had here. Written for this project from the C# declarations alone; used by the
  * tests and the example only, never part of the library's build. Plain C, one file.
  */
+#include <stdint.h>
 #include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
@@ -213,4 +214,143 @@ void okPLL22393_InitFromProgrammingInfo(struct pll22393 *o, char *buf)
 			return;
 	if (buf[n] == 0)
 		*o = t;
+}
+
+/*
+ * Boards on USB, with no USB. The attached boards come from the setting OKFP_BOARDS:
+ * comma-separated "model:serial" entries, model an ok_BoardModel number. It is read where it is
+ * needed; all other state lives in the object that okUsbFrontPanel_Construct gives.
+ */
+
+enum { ok_NoError = 0, ok_Failed = -1, ok_Timeout = -2, ok_InvalidBitstream = -6,
+	ok_FileError = -7, ok_DeviceNotOpen = -8, ok_InvalidEndpoint = -9,
+	ok_InvalidBlockSize = -10, ok_I2CNack = -13 };
+
+/* The firmware version that every stand-in board reports. */
+#define FIRMWARE_MAJOR_VERSION 3
+#define FIRMWARE_MINOR_VERSION 1
+
+struct panel {
+	int open, model, configured, async, timeout;
+	char serial[256], id[256];
+};
+
+/* Finds entry num of OKFP_BOARDS and gives its model and its serial, cut to len-1 characters. */
+static int board_entry(int num, int *model, char *serial, int len)
+{
+	const char *s = getenv("OKFP_BOARDS");
+	if (s == NULL || *s == 0)
+		return 0;
+	for (int i = 0; ; i++) {
+		const char *end = strchr(s, ',');
+		int n = end ? (int)(end - s) : (int)strlen(s);
+		if (i == num) {
+			const char *colon = memchr(s, ':', n);
+			int from = colon ? (int)(colon - s) + 1 : n;
+			if (n - from > len - 1)
+				n = from + len - 1;
+			*model = atoi(s);
+			memcpy(serial, s + from, n - from);
+			serial[n - from] = 0;
+			return 1;
+		}
+		if (end == NULL)
+			return 0;
+		s = end + 1;
+	}
+}
+
+void *okUsbFrontPanel_Construct(void) { return calloc(1, sizeof(struct panel)); }
+
+void *okUsbFrontPanel_Destruct(struct panel *f)
+{
+	free(f);
+	return NULL;
+}
+
+int okUsbFrontPanel_GetDeviceCount(struct panel *f)
+{
+	int n = 0, model;
+	char serial[256];
+	while (board_entry(n, &model, serial, sizeof serial))
+		n++;
+	return n;
+}
+
+int okUsbFrontPanel_GetDeviceListModel(struct panel *f, int num)
+{
+	int model;
+	char serial[256];
+	return board_entry(num, &model, serial, sizeof serial) ? model : 0;
+}
+
+void okUsbFrontPanel_GetDeviceListSerial(struct panel *f, int num, char *buf, int len)
+{
+	int model;
+	if (!board_entry(num, &model, buf, len))
+		buf[0] = 0;
+}
+
+/* null or "" opens the first entry; the state starts afresh at each open. */
+int okUsbFrontPanel_OpenBySerial(struct panel *f, char *serial)
+{
+	int model;
+	char found[256];
+	memset(f, 0, sizeof *f);
+	for (int i = 0; board_entry(i, &model, found, sizeof found); i++) {
+		if (serial == NULL || serial[0] == 0 || strcmp(serial, found) == 0) {
+			f->open = 1;
+			f->model = model;
+			strcpy(f->serial, found);
+			return ok_NoError;
+		}
+	}
+	return ok_DeviceNotOpen;
+}
+
+int okUsbFrontPanel_IsOpen(struct panel *f) { return f->open; }
+int okUsbFrontPanel_GetBoardModel(struct panel *f) { return f->model; }
+void okUsbFrontPanel_GetSerialNumber(struct panel *f, char *buf) { strcpy(buf, f->serial); }
+void okUsbFrontPanel_GetDeviceID(struct panel *f, char *buf) { strcpy(buf, f->id); }
+int okUsbFrontPanel_GetDeviceMajorVersion(struct panel *f) { return f->open ? FIRMWARE_MAJOR_VERSION : -1; }
+int okUsbFrontPanel_GetDeviceMinorVersion(struct panel *f) { return f->open ? FIRMWARE_MINOR_VERSION : -1; }
+int okUsbFrontPanel_IsHighSpeed(struct panel *f) { return f->open; }
+int okUsbFrontPanel_Has16BitHostInterface(struct panel *f) { return f->open; }
+int okUsbFrontPanel_IsFrontPanel3Supported(struct panel *f) { return f->open; }
+int okUsbFrontPanel_IsFrontPanelEnabled(struct panel *f) { return f->configured; }
+void okUsbFrontPanel_EnableAsynchronousTransfers(struct panel *f, int enable) { f->async = enable; }
+void okUsbFrontPanel_SetTimeout(struct panel *f, int timeout) { f->timeout = timeout; }
+
+void okUsbFrontPanel_SetDeviceID(struct panel *f, char *strID)
+{
+	if (f->open)
+		snprintf(f->id, sizeof f->id, "%s", strID);
+}
+
+int okUsbFrontPanel_ConfigureFPGAFromMemory(struct panel *f, char *data, int64_t length)
+{
+	if (!f->open)
+		return ok_DeviceNotOpen;
+	if (data == NULL || length <= 0)
+		return ok_InvalidBitstream;
+	f->configured = 1;
+	return ok_NoError;
+}
+
+int okUsbFrontPanel_ConfigureFPGA(struct panel *f, char *strFilename)
+{
+	if (!f->open)
+		return ok_DeviceNotOpen;
+	FILE *file = fopen(strFilename, "rb");
+	if (file == NULL)
+		return ok_FileError;
+	fseek(file, 0, SEEK_END);
+	long length = ftell(file);
+	rewind(file);
+	char *data = malloc(length > 0 ? length : 1);
+	length = (long)fread(data, 1, length, file);
+	fclose(file);
+	int result = okUsbFrontPanel_ConfigureFPGAFromMemory(f, data, length);
+	free(data);
+	return result;
 }
