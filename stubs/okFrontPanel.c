@@ -230,10 +230,30 @@ enum { ok_NoError = 0, ok_Failed = -1, ok_Timeout = -2, ok_InvalidBitstream = -6
 #define FIRMWARE_MAJOR_VERSION 3
 #define FIRMWARE_MINOR_VERSION 1
 
-struct panel {
-	int open, model, configured, async, timeout;
-	char serial[256], id[256];
+/* The loopback design that an open board runs: cleared by a reset and by each configuration. */
+struct design {
+	int wirein[32], wiresent[32], wireout[32];
+	unsigned int fired[32], seen[32];
+	char *queue[32];
+	int64_t queued[32];
 };
+
+struct panel {
+	int open, model, configured, async, timeout, interval;
+	char serial[256], id[256];
+	struct design d;
+	int64_t last;
+	char i2c[128][256], i2cwritten[128];
+	struct pll22150 pll22150[2]; /* current, EEPROM */
+	struct pll22393 pll22393[2];
+};
+
+static void clear_design(struct panel *f)
+{
+	for (int i = 0; i < 32; i++)
+		free(f->d.queue[i]);
+	memset(&f->d, 0, sizeof f->d);
+}
 
 /* Finds entry num of OKFP_BOARDS and gives its model and its serial, cut to len-1 characters. */
 static int board_entry(int num, int *model, char *serial, int len)
@@ -264,6 +284,7 @@ void *okUsbFrontPanel_Construct(void) { return calloc(1, sizeof(struct panel)); 
 
 void *okUsbFrontPanel_Destruct(struct panel *f)
 {
+	clear_design(f);
 	free(f);
 	return NULL;
 }
@@ -296,6 +317,7 @@ int okUsbFrontPanel_OpenBySerial(struct panel *f, char *serial)
 {
 	int model;
 	char found[256];
+	clear_design(f);
 	memset(f, 0, sizeof *f);
 	for (int i = 0; board_entry(i, &model, found, sizeof found); i++) {
 		if (serial == NULL || serial[0] == 0 || strcmp(serial, found) == 0) {
@@ -333,6 +355,7 @@ int okUsbFrontPanel_ConfigureFPGAFromMemory(struct panel *f, char *data, int64_t
 		return ok_DeviceNotOpen;
 	if (data == NULL || length <= 0)
 		return ok_InvalidBitstream;
+	clear_design(f);
 	f->configured = 1;
 	return ok_NoError;
 }
@@ -353,4 +376,183 @@ int okUsbFrontPanel_ConfigureFPGA(struct panel *f, char *strFilename)
 	int result = okUsbFrontPanel_ConfigureFPGAFromMemory(f, data, length);
 	free(data);
 	return result;
+}
+
+int okUsbFrontPanel_ResetFPGA(struct panel *f)
+{
+	if (!f->open)
+		return ok_DeviceNotOpen;
+	clear_design(f);
+	return ok_NoError;
+}
+
+/* Wires: wire-out 0x20+i shows wire-in i as last sent. */
+int okUsbFrontPanel_SetWireInValue(struct panel *f, int ep, int val, int mask)
+{
+	if (!f->open)
+		return ok_DeviceNotOpen;
+	if (ep < 0x00 || ep > 0x1F)
+		return ok_InvalidEndpoint;
+	f->d.wirein[ep] = (f->d.wirein[ep] & ~mask) | (val & mask);
+	return ok_NoError;
+}
+
+void okUsbFrontPanel_UpdateWireIns(struct panel *f)
+{
+	if (f->open)
+		memcpy(f->d.wiresent, f->d.wirein, sizeof f->d.wiresent);
+}
+
+void okUsbFrontPanel_UpdateWireOuts(struct panel *f)
+{
+	if (f->open)
+		memcpy(f->d.wireout, f->d.wiresent, sizeof f->d.wireout);
+}
+
+int okUsbFrontPanel_GetWireOutValue(struct panel *f, int epAddr)
+{
+	return f->open && epAddr >= 0x20 && epAddr <= 0x3F ? f->d.wireout[epAddr - 0x20] : 0;
+}
+
+/* Triggers: trigger-in ep fires trigger-out ep+0x20. */
+int okUsbFrontPanel_ActivateTriggerIn(struct panel *f, int epAddr, int bit)
+{
+	if (!f->open)
+		return ok_DeviceNotOpen;
+	if (epAddr < 0x40 || epAddr > 0x5F)
+		return ok_InvalidEndpoint;
+	if (bit < 0 || bit > 31)
+		return ok_Failed;
+	f->d.fired[epAddr - 0x40] |= 1u << bit;
+	return ok_NoError;
+}
+
+void okUsbFrontPanel_UpdateTriggerOuts(struct panel *f)
+{
+	if (!f->open)
+		return;
+	memcpy(f->d.seen, f->d.fired, sizeof f->d.seen);
+	memset(f->d.fired, 0, sizeof f->d.fired);
+}
+
+int okUsbFrontPanel_IsTriggered(struct panel *f, int epAddr, int mask)
+{
+	return f->open && epAddr >= 0x60 && epAddr <= 0x7F && (f->d.seen[epAddr - 0x60] & mask) != 0;
+}
+
+/* Pipes: pipe-in ep queues bytes that pipe-out ep+0x20 gives back. */
+int64_t okUsbFrontPanel_WriteToPipeIn(struct panel *f, int epAddr, int64_t length, char *data)
+{
+	if (!f->open)
+		return ok_DeviceNotOpen;
+	if (epAddr < 0x80 || epAddr > 0x9F)
+		return ok_InvalidEndpoint;
+	if (length < 0)
+		return ok_Failed;
+	int i = epAddr - 0x80;
+	f->d.queue[i] = realloc(f->d.queue[i], f->d.queued[i] + length + 1);
+	memcpy(f->d.queue[i] + f->d.queued[i], data, length);
+	f->d.queued[i] += length;
+	return f->last = length;
+}
+
+int64_t okUsbFrontPanel_ReadFromPipeOut(struct panel *f, int epAddr, int64_t length, char *data)
+{
+	if (!f->open)
+		return ok_DeviceNotOpen;
+	if (epAddr < 0xA0 || epAddr > 0xBF)
+		return ok_InvalidEndpoint;
+	if (length < 0)
+		return ok_Failed;
+	int i = epAddr - 0xA0;
+	if (f->d.queued[i] < length)
+		return ok_Timeout;
+	memcpy(data, f->d.queue[i], length);
+	memmove(f->d.queue[i], f->d.queue[i] + length, f->d.queued[i] - length);
+	f->d.queued[i] -= length;
+	return f->last = length;
+}
+
+int64_t okUsbFrontPanel_GetLastTransferLength(struct panel *f)
+{
+	return f->open ? f->last : ok_DeviceNotOpen;
+}
+
+int64_t okUsbFrontPanel_WriteToBlockPipeIn(struct panel *f, int epAddr, int blockSize, int64_t length, char *data)
+{
+	if (f->open && (blockSize <= 0 || length % blockSize != 0))
+		return ok_InvalidBlockSize;
+	return okUsbFrontPanel_WriteToPipeIn(f, epAddr, length, data);
+}
+
+int64_t okUsbFrontPanel_ReadFromBlockPipeOut(struct panel *f, int epAddr, int blockSize, int64_t length, char *data)
+{
+	if (f->open && (blockSize <= 0 || length % blockSize != 0))
+		return ok_InvalidBlockSize;
+	return okUsbFrontPanel_ReadFromPipeOut(f, epAddr, length, data);
+}
+
+int okUsbFrontPanel_SetBTPipePollingInterval(struct panel *f, int interval)
+{
+	if (!f->open)
+		return ok_DeviceNotOpen;
+	f->interval = interval;
+	return ok_NoError;
+}
+
+/* I2C: each 7-bit address has a 256-byte memory; an address nothing wrote doesn't answer. */
+int okUsbFrontPanel_WriteI2C(struct panel *f, int addr, int length, char *data)
+{
+	if (!f->open)
+		return ok_DeviceNotOpen;
+	if (addr < 0 || addr > 127 || length < 0 || length > 256)
+		return ok_Failed;
+	memcpy(f->i2c[addr], data, length);
+	f->i2cwritten[addr] = 1;
+	return ok_NoError;
+}
+
+int okUsbFrontPanel_ReadI2C(struct panel *f, int addr, int length, char *data)
+{
+	if (!f->open)
+		return ok_DeviceNotOpen;
+	if (addr < 0 || addr > 127 || length < 0 || length > 256)
+		return ok_Failed;
+	if (!f->i2cwritten[addr])
+		return ok_I2CNack;
+	memcpy(data, f->i2c[addr], length);
+	return ok_NoError;
+}
+
+/* The board's PLL settings: index 0 is the current one, 1 the one in the EEPROM. */
+static int check_pll(struct panel *f, void *pll)
+{
+	return !f->open ? ok_DeviceNotOpen : pll == NULL ? ok_Failed : ok_NoError;
+}
+
+#define PLL_COPY(name, type, to, from) \
+	int okUsbFrontPanel_##name(struct panel *f, struct type *pll) \
+	{ \
+		int r = check_pll(f, pll); \
+		if (r == ok_NoError) \
+			*to = *from; \
+		return r; \
+	}
+
+PLL_COPY(GetPLL22150Configuration, pll22150, pll, &f->pll22150[0])
+PLL_COPY(SetPLL22150Configuration, pll22150, &f->pll22150[0], pll)
+PLL_COPY(GetEepromPLL22150Configuration, pll22150, pll, &f->pll22150[1])
+PLL_COPY(SetEepromPLL22150Configuration, pll22150, &f->pll22150[1], pll)
+PLL_COPY(GetPLL22393Configuration, pll22393, pll, &f->pll22393[0])
+PLL_COPY(SetPLL22393Configuration, pll22393, &f->pll22393[0], pll)
+PLL_COPY(GetEepromPLL22393Configuration, pll22393, pll, &f->pll22393[1])
+PLL_COPY(SetEepromPLL22393Configuration, pll22393, &f->pll22393[1], pll)
+
+int okUsbFrontPanel_LoadDefaultPLLConfiguration(struct panel *f)
+{
+	if (!f->open)
+		return ok_DeviceNotOpen;
+	f->pll22150[0] = f->pll22150[1];
+	f->pll22393[0] = f->pll22393[1];
+	return ok_NoError;
 }

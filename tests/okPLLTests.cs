@@ -5,7 +5,7 @@ using Xunit;
 public class okPLLTests
 {
     // Reference 48 MHz, VCO 48 * 25 / 6 = 200 MHz; divider 1 (VCO / 8) = 25, divider 2 on the reference.
-    static okPLL22150 Plan22150()
+    internal static okPLL22150 Plan22150()
     {
         okPLL22150 pll = new okPLL22150();
         pll.Construct();
@@ -23,7 +23,7 @@ public class okPLLTests
     }
 
     // Reference 48 MHz; PLL0 48 * 50 / 8 = 300, PLL1 48 * 25 / 6 = 200, PLL2 disabled.
-    static okPLL22393 Plan22393()
+    internal static okPLL22393 Plan22393()
     {
         okPLL22393 pll = new okPLL22393();
         pll.Construct();
