@@ -17,6 +17,8 @@ void okFrontPanelDLL_GetVersion(char *date, char *time)
 /* Clock PLLs: settings kept in plain structs, frequencies worked out from them. */
 
 #define DIV(a, b) ((b) != 0 ? (a) / (b) : 0.0)
+#define PLL_OK(n) ((n) >= 0 && (n) < 3)
+#define OUT_OK(n) ((n) >= 0 && (n) < 6)
 
 struct pll22150 {
 	double ref, capload;
@@ -51,24 +53,24 @@ int okPLL22150_SetVCOParameters(struct pll22150 *o, int p, int q)
 
 void okPLL22150_SetOutputSource(struct pll22150 *o, int output, int clksrc)
 {
-	if (output >= 0 && output < 6)
+	if (OUT_OK(output))
 		o->outsrc[output] = clksrc;
 }
 
 void okPLL22150_SetOutputEnable(struct pll22150 *o, int output, int enable)
 {
-	if (output >= 0 && output < 6)
+	if (OUT_OK(output))
 		o->outen[output] = enable;
 }
 
 int okPLL22150_GetOutputSource(struct pll22150 *o, int output)
 {
-	return output >= 0 && output < 6 ? o->outsrc[output] : 0;
+	return OUT_OK(output) ? o->outsrc[output] : 0;
 }
 
 int okPLL22150_IsOutputEnabled(struct pll22150 *o, int output)
 {
-	return output >= 0 && output < 6 ? o->outen[output] : 0;
+	return OUT_OK(output) ? o->outen[output] : 0;
 }
 
 /* Divider k's input: the VCO when its source is ok_DivSrc_VCO (1), else the reference. */
@@ -79,7 +81,7 @@ static double div_input(struct pll22150 *o, int k)
 
 double okPLL22150_GetOutputFrequency(struct pll22150 *o, int output)
 {
-	if (output < 0 || output >= 6)
+	if (!OUT_OK(output))
 		return 0;
 	switch (o->outsrc[output]) {
 	case 0: return o->ref;
@@ -126,9 +128,6 @@ void okPLL22393_Destruct(struct pll22393 *o) { free(o); }
 void okPLL22393_SetCrystalLoad(struct pll22393 *o, double capload) { o->capload = capload; }
 void okPLL22393_SetReference(struct pll22393 *o, double freq) { o->ref = freq; }
 double okPLL22393_GetReference(struct pll22393 *o) { return o->ref; }
-
-#define PLL_OK(n) ((n) >= 0 && (n) < 3)
-#define OUT_OK(n) ((n) >= 0 && (n) < 6)
 
 int okPLL22393_SetPLLParameters(struct pll22393 *o, int n, int p, int q, int enable)
 {
