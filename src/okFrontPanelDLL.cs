@@ -58,11 +58,11 @@ public class okPLL22150
     /// </summary>
     public unsafe void Destruct()
     {
-        if (okPLL22150Handle != (void*)0x0) //check null
+        if (okPLL22150Handle != null) //check null
         {
             okPLL22150_Destruct(okPLL22150Handle);
             // Without this reset, a second Destruct would free the same native object twice.
-            okPLL22150Handle = (void*)0x0; //mark null
+            okPLL22150Handle = null; //mark null
         }
     }
 
@@ -71,7 +71,7 @@ public class okPLL22150
 
     public unsafe void SetCrystalLoad(double capload)
     {
-        if (okPLL22150Handle != (void*)0x0)
+        if (okPLL22150Handle != null)
         {
             okPLL22150_SetCrystalLoad(okPLL22150Handle, capload);
         }
@@ -82,7 +82,7 @@ public class okPLL22150
 
     public unsafe void SetReference(double freq, int extosc)  //extosc  0,1
     {
-        if (okPLL22150Handle != (void*)0x0)
+        if (okPLL22150Handle != null)
         {
             okPLL22150_SetReference(okPLL22150Handle, freq, extosc);
         }
@@ -93,7 +93,7 @@ public class okPLL22150
 
     public unsafe double GetReference()
     {
-        if (okPLL22150Handle != (void*)0x0)
+        if (okPLL22150Handle != null)
         {
             return okPLL22150_GetReference(okPLL22150Handle);
         }
@@ -115,7 +115,7 @@ public class okPLL22150
     /// </summary>
     public unsafe bool SetVCOParameters(int p, int q)
     {
-        if (okPLL22150Handle != (void*)0x0)
+        if (okPLL22150Handle != null)
         {
             if (okPLL22150_SetVCOParameters(okPLL22150Handle, p, q) != 0)
                 return true;
@@ -135,7 +135,7 @@ public class okPLL22150
     /// </summary>
     public unsafe int GetVCOP()
     {
-        if (okPLL22150Handle != (void*)0x0)
+        if (okPLL22150Handle != null)
         {
             return okPLL22150_GetVCOP(okPLL22150Handle);
         }
@@ -150,7 +150,7 @@ public class okPLL22150
 
     public unsafe int GetVCOQ()
     {
-        if (okPLL22150Handle != (void*)0x0)
+        if (okPLL22150Handle != null)
         {
             return okPLL22150_GetVCOQ(okPLL22150Handle);
         }
@@ -165,7 +165,7 @@ public class okPLL22150
 
     public unsafe double GetVCOFrequency()
     {
-        if (okPLL22150Handle != (void*)0x0)
+        if (okPLL22150Handle != null)
         {
             return okPLL22150_GetVCOFrequency(okPLL22150Handle);
         }
@@ -180,7 +180,7 @@ public class okPLL22150
 
     public unsafe void SetDiv1(ok_DividerSource divsrc, int n)
     {
-        if (okPLL22150Handle != (void*)0x0)
+        if (okPLL22150Handle != null)
         {
             okPLL22150_SetDiv1(okPLL22150Handle, divsrc, n);
         }
@@ -191,7 +191,7 @@ public class okPLL22150
 
     public unsafe void SetDiv2(ok_DividerSource divsrc, int n)
     {
-        if (okPLL22150Handle != (void*)0x0)
+        if (okPLL22150Handle != null)
         {
             okPLL22150_SetDiv2(okPLL22150Handle, divsrc, n);
         }
@@ -206,7 +206,7 @@ public class okPLL22150
     /// </summary>
     public unsafe ok_DividerSource GetDiv1Source()
     {
-        if (okPLL22150Handle != (void*)0x0)
+        if (okPLL22150Handle != null)
         {
             return okPLL22150_GetDiv1Source(okPLL22150Handle);
         }
@@ -222,7 +222,7 @@ public class okPLL22150
 
     public unsafe ok_DividerSource GetDiv2Source()
     {
-        if (okPLL22150Handle != (void*)0x0)
+        if (okPLL22150Handle != null)
         {
             return okPLL22150_GetDiv2Source(okPLL22150Handle);
         }
@@ -237,7 +237,7 @@ public class okPLL22150
 
     public unsafe int GetDiv1Divider()
     {
-        if (okPLL22150Handle != (void*)0x0)
+        if (okPLL22150Handle != null)
         {
             return okPLL22150_GetDiv1Divider(okPLL22150Handle);
         }
@@ -252,7 +252,7 @@ public class okPLL22150
 
     public unsafe int GetDiv2Divider()
     {
-        if (okPLL22150Handle != (void*)0x0)
+        if (okPLL22150Handle != null)
         {
             return okPLL22150_GetDiv2Divider(okPLL22150Handle);
         }
@@ -267,7 +267,7 @@ public class okPLL22150
 
     public unsafe void SetOutputSource(int output, ok_ClockSource_22150 clksrc)
     {
-        if (okPLL22150Handle != (void*)0x0)
+        if (okPLL22150Handle != null)
         {
             okPLL22150_SetOutputSource(okPLL22150Handle, output, clksrc);
         }
@@ -281,7 +281,7 @@ public class okPLL22150
     /// </summary>
     public unsafe void SetOutputEnable(int output, bool enable)
     {
-        if (okPLL22150Handle != (void*)0x0)
+        if (okPLL22150Handle != null)
         {
             if (enable == true)
                 okPLL22150_SetOutputEnable(okPLL22150Handle, output, 1);
@@ -299,7 +299,7 @@ public class okPLL22150
     /// </summary>
     public unsafe ok_ClockSource_22150 GetOutputSource(int output)
     {
-        if (okPLL22150Handle != (void*)0x0)
+        if (okPLL22150Handle != null)
         {
             return okPLL22150_GetOutputSource(okPLL22150Handle, output);
         }
@@ -314,7 +314,7 @@ public class okPLL22150
 
     public unsafe double GetOutputFequency(int output)
     {
-        if (okPLL22150Handle != (void*)0x0)
+        if (okPLL22150Handle != null)
         {
             return okPLL22150_GetOutputFrequency(okPLL22150Handle, output);
         }
@@ -332,7 +332,7 @@ public class okPLL22150
     /// </summary>
     public unsafe bool IsOutputEnabled(int output)
     {
-        if (okPLL22150Handle != (void*)0x0)
+        if (okPLL22150Handle != null)
         {
             if (okPLL22150_IsOutputEnabled(okPLL22150Handle, output) != 0)
                 return true;
@@ -352,7 +352,7 @@ public class okPLL22150
     /// </summary>
     public unsafe void InitFromProgrammingInfo(String buf)
     {
-        if (okPLL22150Handle != (void*)0x0)
+        if (okPLL22150Handle != null)
         {
             // Native code reads this buffer as a zero-terminated string. The fixed size of 1024
             // caps the length of the programming text.
@@ -383,7 +383,7 @@ public class okPLL22150
 
     public unsafe String GetProgrammingInfo()
     {
-        if (okPLL22150Handle != (void*)0x0)
+        if (okPLL22150Handle != null)
         {
             SByte[] MyBuf = new SByte[1024];
             fixed (SByte* MyBufPtr = &MyBuf[0])
@@ -439,10 +439,10 @@ public class okPLL22393
     /// </summary>
     public unsafe void Destruct()
     {
-        if (okPLL22393Handle != (void*)0x0)
+        if (okPLL22393Handle != null)
         {
             okPLL22393_Destruct(okPLL22393Handle);
-            okPLL22393Handle = (void*)0x0;
+            okPLL22393Handle = null;
         }
     }
 
@@ -451,7 +451,7 @@ public class okPLL22393
 
     public unsafe void SetCrystalLoad(double capload)
     {
-        if (okPLL22393Handle != (void*)0x0)
+        if (okPLL22393Handle != null)
         {
             okPLL22393_SetCrystalLoad(okPLL22393Handle, capload);
         }
@@ -462,7 +462,7 @@ public class okPLL22393
 
     public unsafe void SetReference(double freq)
     {
-        if (okPLL22393Handle != (void*)0x0)
+        if (okPLL22393Handle != null)
         {
             okPLL22393_SetReference(okPLL22393Handle, freq);
         }
@@ -473,7 +473,7 @@ public class okPLL22393
 
     public unsafe double GetReference()
     {
-        if (okPLL22393Handle != (void*)0x0)
+        if (okPLL22393Handle != null)
         {
             return okPLL22393_GetReference(okPLL22393Handle);
         }
@@ -488,7 +488,7 @@ public class okPLL22393
     //PLL index n = 0, 1 ,2
     public unsafe bool SetPLLParameters(int n, int p, int q, int enable)
     {
-        if (okPLL22393Handle != (void*)0x0)
+        if (okPLL22393Handle != null)
         {
             if (okPLL22393_SetPLLParameters(okPLL22393Handle, n, p, q, enable) != 0)
                 return true;
@@ -504,7 +504,7 @@ public class okPLL22393
 
     public unsafe bool SetPLLLF(int n, int lf)
     {
-        if (okPLL22393Handle != (void*)0x0)
+        if (okPLL22393Handle != null)
         {
             if (okPLL22393_SetPLLLF(okPLL22393Handle, n, lf) != 0)
                 return true;
@@ -520,7 +520,7 @@ public class okPLL22393
 
     public unsafe bool SetOutputDivider(int n, int div)
     {
-        if (okPLL22393Handle != (void*)0x0)
+        if (okPLL22393Handle != null)
         {
             if (okPLL22393_SetOutputDivider(okPLL22393Handle, n, div) != 0)
                 return true;
@@ -536,7 +536,7 @@ public class okPLL22393
 
     public unsafe bool SetOutputSource(int n, ok_ClockSource_22393 clksrc)
     {
-        if (okPLL22393Handle != (void*)0x0)
+        if (okPLL22393Handle != null)
         {
             if (okPLL22393_SetOutputSource(okPLL22393Handle, n, clksrc) != 0)
                 return true;
@@ -552,7 +552,7 @@ public class okPLL22393
 
     public unsafe void SetOutputEnable(int n, bool enable)
     {
-        if (okPLL22393Handle != (void*)0x0)
+        if (okPLL22393Handle != null)
         {
             if (enable == true)
                 okPLL22393_SetOutputEnable(okPLL22393Handle, n, 1);
@@ -566,7 +566,7 @@ public class okPLL22393
 
     public unsafe int GetPLLP(int n)
     {
-        if (okPLL22393Handle != (void*)0x0)
+        if (okPLL22393Handle != null)
         {
             return okPLL22393_GetPLLP(okPLL22393Handle, n);
         }
@@ -581,7 +581,7 @@ public class okPLL22393
 
     public unsafe int GetPLLQ(int n)
     {
-        if (okPLL22393Handle != (void*)0x0)
+        if (okPLL22393Handle != null)
         {
             return okPLL22393_GetPLLQ(okPLL22393Handle, n);
         }
@@ -596,7 +596,7 @@ public class okPLL22393
 
     public unsafe double GetPLLFequency(int n)
     {
-        if (okPLL22393Handle != (void*)0x0)
+        if (okPLL22393Handle != null)
         {
             return okPLL22393_GetPLLFrequency(okPLL22393Handle, n);
         }
@@ -611,7 +611,7 @@ public class okPLL22393
 
     public unsafe int GetOutputDivider(int n)
     {
-        if (okPLL22393Handle != (void*)0x0)
+        if (okPLL22393Handle != null)
         {
             return okPLL22393_GetOutputDivider(okPLL22393Handle, n);
         }
@@ -626,7 +626,7 @@ public class okPLL22393
 
     public unsafe ok_ClockSource_22393 GetOutputSource(int n)
     {
-        if (okPLL22393Handle != (void*)0x0)
+        if (okPLL22393Handle != null)
         {
             return okPLL22393_GetOutputSource(okPLL22393Handle, n);
         }
@@ -642,7 +642,7 @@ public class okPLL22393
 
     public unsafe double GetOutputFequency(int n)
     {
-        if (okPLL22393Handle != (void*)0x0)
+        if (okPLL22393Handle != null)
         {
             return okPLL22393_GetOutputFrequency(okPLL22393Handle, n);
         }
@@ -657,7 +657,7 @@ public class okPLL22393
 
     public unsafe bool IsOutputEnabled(int n)
     {
-        if (okPLL22393Handle != (void*)0x0)
+        if (okPLL22393Handle != null)
         {
             if (okPLL22393_IsOutputEnabled(okPLL22393Handle, n) != 0)
                 return true;
@@ -673,7 +673,7 @@ public class okPLL22393
 
     public unsafe bool IsPLLEnabled(int n)
     {
-        if (okPLL22393Handle != (void*)0x0)
+        if (okPLL22393Handle != null)
         {
             if (okPLL22393_IsPLLEnabled(okPLL22393Handle, n) != 0)
                 return true;
@@ -689,7 +689,7 @@ public class okPLL22393
 
     public unsafe void InitFromProgrammingInfo(String buf)
     {
-        if (okPLL22393Handle != (void*)0x0)
+        if (okPLL22393Handle != null)
         {
             SByte[] MyBuf = new SByte[1024];
             for (int i = 0; i < buf.Length && i < 1024; i++)
@@ -718,7 +718,7 @@ public class okPLL22393
 
     public unsafe String GetProgrammingInfo()
     {
-        if (okPLL22393Handle != (void*)0x0)
+        if (okPLL22393Handle != null)
         {
             SByte[] MyBuf = new SByte[1024];
             fixed (SByte* MyBufPtr = &MyBuf[0])
