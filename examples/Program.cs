@@ -1,7 +1,7 @@
 using System;
 using okFrontPanelDLL;
 
-// Runs the library's main jobs on the first attached board; the argument is the bitfile.
+// Shows the library's main uses on the first attached board; the argument is the bitfile.
 public class Program
 {
     public static unsafe void Main(string[] args)
